@@ -9,7 +9,6 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
     using TrackIt.Core.Credential;
     using TrackIt.Utility.Common;
     using TrackIt.Utility.Common.Logging;
-    using TrackIt.Utility.Threading;
 
     /// <summary>
     /// Generic Plug-in Request abstraction.

@@ -462,7 +462,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
         /// <summary>
         /// Runs on the timer thread as well as from StopProgressTracking. Only untracked requests
-        /// whose state is Completed or Closed are swept; tracked ones stay until the caller stops
+        /// whose state is Done or Closed are swept; tracked ones stay until the caller stops
         /// tracking them.
         /// </summary>
         private void FreeNonTrackedResources(object timerObject)
@@ -475,7 +475,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                 {
                     RequestProgress progress = plugInRequest.GetProgress();
 
-                    if (progress.RequestState == RequestState.Completed || progress.RequestState == RequestState.Closed)
+                    if (progress.RequestState == RequestState.Done || progress.RequestState == RequestState.Closed)
                     {
                         // give chance to request to clean up after itself
                         plugInRequest.StopProgressTracking();

@@ -14,7 +14,6 @@ using TrackIt.Framework.ErrorHandling;
 
 
 
-using TrackIt.Utility.Threading;
 using TrackIt.Utility.Common.Logging;
 using TrackIt.Utility.Common;
 using TrackIt.Utility.Encryption;
@@ -34,6 +33,18 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
       
 
         #region IService Members
+
+        /// <summary>
+        /// Initializes the services manager once; OnReinit clears the flag to do it again.
+        /// </summary>
+        public override void OnInit ( object initData )
+        {
+            if ( !_isInitialized )
+            {
+                InitializeServicesManager ( );
+                _isInitialized = true;
+            }
+        }
 
         public override void OnReinit ( object initData )
         {

@@ -5,17 +5,14 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Threading;
 
-using TrackIt.Deployment.Common;
 using TrackIt.Framework.Component;
 using TrackIt.Framework.ErrorHandling;
 using TrackIt.Core.Credential;
 using TrackIt.Core.Configuration;
-using TrackIt.Core.Localization;
 using TrackIt.Core.DataAccess;
 using TrackIt.Core.Licensing;
 using TrackIt.Core.Security;
 using TrackIt.Core.ServiceManagement;
-using TrackIt.Core.SystemLog;
 using TrackIt.Utility.Common;
 using TrackIt.Utility.Common.Logging;
 

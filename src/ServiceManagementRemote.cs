@@ -4,10 +4,10 @@ using System.Threading;
 using Common = TrackIt.Utility.Common;
 using System.Diagnostics;
 using Credential = TrackIt.Core.Credential;
-using Threading = TrackIt.Utility.Threading;
 using TrackIt.Framework.ErrorHandling;
 using TrackIt.Framework.Component;
 using System.Collections.Generic;
+using TrackIt.Utility.Common.Logging;
 
 
 namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl

@@ -7,7 +7,6 @@ using TrackIt.Framework.Component;
 using TrackIt.Framework.ErrorHandling;
 using TrackIt.Utility.Common;
 using TrackIt.Utility.Common.Logging;
-using TrackIt.Utility.Threading;
 using System.Diagnostics;
 
 namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl

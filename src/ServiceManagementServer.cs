@@ -8,12 +8,8 @@ using TrackIt.Core.ServiceManagement;
 using TrackIt.Framework.Component;
 using TrackIt.Utility.Common;
 using TrackIt.Utility.Common.Logging;
-using TrackIt.Utility.Common.Enumeration;
-using TrackIt.Utility.Common.Runtime;
-using TrackIt.Utility.Threading;
 using TrackIt.Framework.ErrorHandling;
 using TrackIt.Core.Credential;
-using TrackIt.Deployment.Common;
 
 namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 {
