@@ -452,10 +452,10 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
         private void ValidateRequestType(int requestId, Type requestType)
         {
-            if (!_trackedRequestIdDictionary.IsRequestOfType(requestId, requestType) &&
-                !_nonTrackedRequestIdDictionary.IsRequestOfType(requestId, requestType))
+            // The id is looked up in the set that holds it; an id in neither gets ActionIdNotFound.
+            if (!(_trackedRequestIdDictionary.ContainsKey(requestId) ? _trackedRequestIdDictionary : _nonTrackedRequestIdDictionary).IsRequestOfType(requestId, requestType))
             {
-                // not found in either dictionary
+                // found, but of another type
                 throw new ServiceManagementException((ErrorCode)ServiceManagementErrorCode.ActionIdDoesNotMatchType);
             }
         }
