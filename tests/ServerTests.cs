@@ -98,6 +98,8 @@ namespace TrackIt.Core.ServiceManagement.Tests
                 Assert.Equal(ServiceStatus.Unknown, statuses["Intercepted"]);
                 Assert.NotEqual(ServiceStatus.Down, statuses[ServicesNames.Configuration]);
                 Assert.NotEqual(ServiceStatus.Down, statuses[ServicesNames.PlugInRequestMonitor]);
+                ServiceManagementException error = Assert.Throws<ServiceManagementException>(() => client.GetServiceStatus("Nope"));
+                Assert.Contains("Service Nope not loaded", error.Message);
             }
         }
 
