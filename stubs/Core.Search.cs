@@ -26,14 +26,6 @@ namespace TrackIt.Core.Search
         {
         }
 
-        /// <summary>
-        /// Whether the indexing jobs run (one switch for the process).
-        /// </summary>
-        public bool IsIndexingEnabled
-        {
-            get { return _isIndexingEnabled; }
-        }
-
         public void EnableIndexing(bool enable)
         {
             _isIndexingEnabled = enable;
