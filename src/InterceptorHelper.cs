@@ -13,7 +13,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
     internal static class InterceptorHelper
     {
         private static Type _interceptorClassReflectedType;
-        private static bool _interceptorClassInitialized;
+        private static volatile bool _interceptorClassInitialized;
         private static object _interceptorCreationLock = new object();
 
         public static ServiceManagementInterceptor GetInterceptorInstance()
@@ -28,9 +28,9 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                 {
                     if (!_interceptorClassInitialized)
                     {
-                        // Set before resolving, so a failed lookup is never retried; later calls
-                        // fall back to the default interceptor.
-                        _interceptorClassInitialized = true;
+                        // Set once the lookup ends (in the finally below), so a thread that sees
+                        // it also sees the resolved type; a failed lookup is never retried, and
+                        // later calls fall back to the default interceptor.
                         try
                         {
                             string monitorInterceptorClassName = null;
@@ -55,6 +55,10 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                             // Other exceptions are wrapped as an initialization error, while
                             // BaseException passes through as it is.
                             throw new ServiceManagementException(e, ErrorCode.ComponentInitializationError, "Service Interceptor");
+                        }
+                        finally
+                        {
+                            _interceptorClassInitialized = true;
                         }
                     }
                 }

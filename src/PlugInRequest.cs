@@ -408,12 +408,12 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
         /// </summary>
         private void UpdateCompletedProgress()
         {
-            // CreateReader may return null after all retries, and the using body then fails on
-            // ReadLine.
+            // CreateReader may return null after all retries; the progress then keeps its Done
+            // state without the details.
             using (StreamReader reader = CreateReader(MonitorRequestCompletedFile, this.Configuration))
             {
                 string line;
-                while ((line = reader.ReadLine()) != null)
+                while (reader != null && (line = reader.ReadLine()) != null)
                 {
                     // Matching uses Contains, but Remove strips from position 0, so the key must
                     // begin the line; a line matching several keys is handled by the first branch
@@ -430,9 +430,9 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                     {
                         try
                         {
-                            // Counts are parsed as Int16, so values beyond 32767 or non-numeric
-                            // text fall back to 0 rather than failing the read.
-                            Progress.FilesMerged = Convert.ToInt16(line.Remove(0, MergedString.Length));
+                            // Counts are parsed as Int32, so values beyond int's range or
+                            // non-numeric text fall back to 0 rather than failing the read.
+                            Progress.FilesMerged = Convert.ToInt32(line.Remove(0, MergedString.Length));
                         }
                         catch
                         {
@@ -443,7 +443,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                     {
                         try
                         {
-                            Progress.FilesFailed = Convert.ToInt16(line.Remove(0, FailedString.Length));
+                            Progress.FilesFailed = Convert.ToInt32(line.Remove(0, FailedString.Length));
                         }
                         catch
                         {
@@ -454,7 +454,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                     {
                         try
                         {
-                            Progress.FilesSkipped = Convert.ToInt16(line.Remove(0, SkippedString.Length));
+                            Progress.FilesSkipped = Convert.ToInt32(line.Remove(0, SkippedString.Length));
                         }
                         catch
                         {

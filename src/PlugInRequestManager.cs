@@ -249,11 +249,14 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
             // Moving the request to the untracked set hands its release to the sweep; an unknown
             // id is ignored here rather than rejected.
-            if (_trackedRequestIdDictionary.ContainsKey(requestId))
+            lock (_syncFreeResources)
             {
-                var plugInRequest = _trackedRequestIdDictionary[requestId];
-                _trackedRequestIdDictionary.Remove(requestId);
-                _nonTrackedRequestIdDictionary.Add(requestId, plugInRequest);
+                if (_trackedRequestIdDictionary.ContainsKey(requestId))
+                {
+                    var plugInRequest = _trackedRequestIdDictionary[requestId];
+                    _trackedRequestIdDictionary.Remove(requestId);
+                    _nonTrackedRequestIdDictionary.Add(requestId, plugInRequest);
+                }
             }
 
             // clean up in case the request has already finished
@@ -375,15 +378,19 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
         private void TrackRequestProgress(bool trackProgress, int id, PlugInRequest serviceRequest)
         {
-            if (trackProgress)
+            // Taken so the sweep never enumerates a set while it changes.
+            lock (_syncFreeResources)
             {
-                // Add throws on a duplicate id. GetNewRequestId never hands out an id that is
-                // still present, because ids are queued for reuse only after removal.
-                _trackedRequestIdDictionary.Add(id, serviceRequest);
-            }
-            else
-            {
-                _nonTrackedRequestIdDictionary.Add(id, serviceRequest);
+                if (trackProgress)
+                {
+                    // Add throws on a duplicate id. GetNewRequestId never hands out an id that is
+                    // still present, because ids are queued for reuse only after removal.
+                    _trackedRequestIdDictionary.Add(id, serviceRequest);
+                }
+                else
+                {
+                    _nonTrackedRequestIdDictionary.Add(id, serviceRequest);
+                }
             }
         }
 
@@ -433,10 +440,10 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                     }
                 }
 
-                // When no request of either kind is left, numbering restarts at
-                // FirstValidRequestId and the reuse queue is emptied, so an id is never both
-                // queued and freshly generated.
-                if (_nonTrackedRequestIdDictionary.Count + _trackedRequestIdDictionary.Count == 0)
+                // When every id handed out is back in the queue, including one handed out but not
+                // yet registered, numbering restarts at FirstValidRequestId and the reuse queue is
+                // emptied, so an id is never both queued and freshly generated.
+                if (_freeIdsQueue.Count == _nextRequestId - FirstValidRequestId)
                 {
                     _nextRequestId = FirstValidRequestId;
                     _freeIdsQueue.Clear();
@@ -446,8 +453,11 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
         private bool IsRequestRunning(Type requestType)
         {
-            return _trackedRequestIdDictionary.IsRequestRunning(requestType) ||
-                _nonTrackedRequestIdDictionary.IsRequestRunning(requestType);
+            lock (_syncFreeResources)
+            {
+                return _trackedRequestIdDictionary.IsRequestRunning(requestType) ||
+                    _nonTrackedRequestIdDictionary.IsRequestRunning(requestType);
+            }
         }
 
         private void ValidateRequestType(int requestId, Type requestType)

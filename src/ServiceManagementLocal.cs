@@ -2458,10 +2458,9 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
             //
 
             ServiceManagementImpl serviceManagementImpl = null;
-            // This local stays at the enum default for every call except the one that built the
-            // strategy. Every later instance therefore tags its implementation with the default
-            // value, not the configured type.
-            InstanceCreationStrategyType instanceCreationStrategyType = default(InstanceCreationStrategyType);
+            // Read from the deployment settings on every call, so every instance tags its
+            // implementation with the configured type, not only the one that built the strategy.
+            InstanceCreationStrategyType instanceCreationStrategyType = ConfigurationManager.DeploymentSpec.InstanceCreationStrategy;
 
             // Lock to assure that there can only be one creation strategy for all strategies.
             //

@@ -205,27 +205,28 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
         public void Stop()
         {
             IsRunning = false;
-            // Failures while releasing are swallowed so the log entries, channel reset and thread
-            // abort below still run.
+            // Failures while releasing are swallowed so the proxy switch-off, log entries, channel
+            // reset and thread abort below still run.
             try
             {
                 using (ServiceManagement serviceManagement = ServiceManagementFactory.GetInstance((SecurityCredentials)null))
                 {
                     serviceManagement.OnRelease();
                 }
-                // From here on every new proxy activation throws, refusing further remote calls.
-                ServiceManagementRemoteProxy.IsEnabled = false;
             }
             catch { }
+            // From here on every new proxy activation throws, refusing further remote calls.
+            ServiceManagementRemoteProxy.IsEnabled = false;
 
             string message = string.Format("*** Stopped {0} Service.", ServiceName);
             ConfigurationLog.Info(message);
             Log.InfoForce(TrackIt.Core.ServiceManagement.ServiceManagement.ServiceLoggingCategory, message);
             RemotingHelper.RemotingServerChannel = null;
 
-            // Stopping from the start thread itself would abort the caller; the null check also
-            // covers Start never having run.
-            if (_runningThread != null && _runningThread.IsAlive)
+            // Only a start thread parked in server mode is aborted; outside server mode Start has
+            // returned and its thread, perhaps this caller, goes on. The null check also covers
+            // Start never having run.
+            if (EnableServerMode && _runningThread != null && _runningThread.IsAlive)
             {
                 _runningThread.Abort();
                 _runningThread = null;

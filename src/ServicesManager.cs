@@ -477,8 +477,12 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
             ServerInstanceConfiguration serverInstanceConfiguration = GetServerConfiguration(serviceName);
 
-            // This indexer throws if the service was never started, because ServiceInfo entries
-            // are created only in ServiceStart.
+            // ServiceInfo entries are created only in ServiceStart, so a service that was never
+            // started has nothing to stop and reads as Down.
+            if (!ServicesInfoMap.ContainsKey(serverInstanceConfiguration.ServiceName))
+            {
+                return ServiceStatus.Down;
+            }
             ServiceInfo serviceInfo = ServicesInfoMap[serverInstanceConfiguration.ServiceName];
 
             Log.InfoForce(ServiceManagement.ServiceLoggingCategory, "Retrieved {0} service information.", serviceName);
@@ -901,7 +905,14 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
             foreach (ServiceInfo svcInfo in ServicesInfoMap.Values)
             {
-                svcInfo.LoggingLevels.Add(loggingLevel);
+                if (enable)
+                {
+                    svcInfo.LoggingLevels.Add(loggingLevel);
+                }
+                else
+                {
+                    svcInfo.LoggingLevels.RemoveAll(level => level == loggingLevel);
+                }
             }
         }
 

@@ -191,14 +191,14 @@ namespace TrackIt.Core.ServiceManagement.Tests
         }
 
         [Fact]
-        public void ResponseExceptionsAndCountsThatAreNotInt16()
+        public void ResponseExceptionsAndLargeOrNonNumericCounts()
         {
             int id = _manager.DiscoverAssets(true, TestSupport.Credentials);
             MonitorAnswers(RequestFile(PlugInRequestName.AssetDiscovery, id), "Exception=Plug-in failed", "Merged=70000", "Failed=many", "Skipped=-1");
 
             AssetDiscoveryRequestProgress progress = _manager.GetAssetDiscoveryProgress(id, TestSupport.Credentials);
             Assert.Equal("PlugInException: Plug-in failed", progress.Exception.Message);
-            Assert.Equal(new[] { 0, 0, -1 }, new[] { progress.FilesMerged, progress.FilesFailed, progress.FilesSkipped });
+            Assert.Equal(new[] { 70000, 0, -1 }, new[] { progress.FilesMerged, progress.FilesFailed, progress.FilesSkipped });
         }
 
         [Fact]

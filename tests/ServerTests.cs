@@ -46,6 +46,31 @@ namespace TrackIt.Core.ServiceManagement.Tests
             Assert.Contains("Could not contact ServiceManagement Service at tcp://127.0.0.1:9181/", refused.Message);
         }
 
+        /// <summary>
+        /// Outside server mode Start returns, and a Stop from the same thread runs to its end. A process
+        /// registers the server once, so this runs in a domain of its own on a copy with another port.
+        /// </summary>
+        [Fact]
+        public void StopOutsideServerModeLeavesTheCallingThreadRunning()
+        {
+            using (HostCopy host = new HostCopy(settings => settings.Replace(Port, "value=\"" + TestSupport.FreePort() + "\"")))
+            {
+                AppDomain domain = AppDomain.CreateDomain("server", null, new AppDomainSetup { ApplicationBase = host.Folder });
+                Thread caller = new Thread(() => domain.DoCallBack(StartAndStopOnOneThread));
+                caller.Start();
+                Assert.True(caller.Join(30000));
+                Assert.Equal(true, domain.GetData("stopped"));
+            }
+        }
+
+        private static void StartAndStopOnOneThread()
+        {
+            ServiceManagementServer server = new ServiceManagementServer();
+            server.Start();
+            server.Stop();
+            AppDomain.CurrentDomain.SetData("stopped", true);
+        }
+
         [Fact]
         public void FactoryGivesTheLocalWrapperThroughTheInterceptorAndObserver()
         {

@@ -35,6 +35,16 @@ namespace TrackIt.Core.ServiceManagement.Tests
             }
         }
 
+        [Fact]
+        public void StoppingAllServicesGoesPastOneThatWasNeverStarted()
+        {
+            ServicesManager manager = new ServicesManager();
+            manager.Initialize();
+            AssertStarted(manager.ServiceStart(Monitor));
+            manager.ServicesStop();
+            Assert.Equal(ServiceStatus.Down, manager.GetServiceStatus(Monitor));
+        }
+
         /// <summary>
         /// A start is confirmed once the service reports Starting or Running.
         /// </summary>
