@@ -44,6 +44,9 @@ namespace TrackIt.Core.ServiceManagement.Tests
             Assert.Equal(ServiceStatus.Down, ServiceManagementFactory.GetInstance(TestSupport.Credentials).GetServiceStatus(ServicesNames.Configuration));
             ServiceManagementException refused = Assert.Throws<ServiceManagementException>(() => client.GetServicesStatus());
             Assert.Contains("Could not contact ServiceManagement Service at tcp://127.0.0.1:9181/", refused.Message);
+            // Disposed while the stopped server still refuses at once: left to the finalizer, the client's
+            // release call could wait on this process's own server while the test domain unloads.
+            client.Dispose();
         }
 
         /// <summary>
