@@ -130,7 +130,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                             session.SaveChanges();
                             // Need to de-reference the Agent from the session (i.e., it's referenced by an active Audit entry because it was loaded with the
                             // Asset above).  If we don't do this, the agent will never be checked for "stale" sockets
-                            session.Detach((object)asset);
+                            session.Detach(asset);
 
                         }
                         session.SaveChanges();

@@ -288,7 +288,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
             if (_trackedRequestIdDictionary.ContainsKey(auditRequestId))
             {
-                return (AuditRequestProgress)(object)_trackedRequestIdDictionary[auditRequestId].GetProgress();
+                return (AuditRequestProgress)_trackedRequestIdDictionary[auditRequestId].GetProgress();
             }
             else
             {
@@ -304,7 +304,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
             if (_trackedRequestIdDictionary.ContainsKey(assetDiscoveryRequestId))
             {
-                return (AssetDiscoveryRequestProgress)(object)_trackedRequestIdDictionary[assetDiscoveryRequestId].GetProgress();
+                return (AssetDiscoveryRequestProgress)_trackedRequestIdDictionary[assetDiscoveryRequestId].GetProgress();
             }
             else
             {
@@ -320,7 +320,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
             if (_trackedRequestIdDictionary.ContainsKey(mergeRequestId))
             {
-                return (MergeRequestProgress)(object)_trackedRequestIdDictionary[mergeRequestId].GetProgress();
+                return (MergeRequestProgress)_trackedRequestIdDictionary[mergeRequestId].GetProgress();
             }
             else
             {

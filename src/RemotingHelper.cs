@@ -29,7 +29,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
             {
                 if (_deploymentSpec == null)
                 {
-                    _deploymentSpec = (ComponentDeploymentSpec)ServiceManagement.ConfigurationManager.DeploymentSpec;
+                    _deploymentSpec = ServiceManagement.ConfigurationManager.DeploymentSpec;
                     if (_deploymentSpec == null)
                     {
                         throw new ServiceManagementException(ErrorCode.ComponentInitializationError, "Deployment Spec is null");

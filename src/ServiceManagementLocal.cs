@@ -125,7 +125,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestAuditMergeAssets(assetIds,trackProgress);
 				}
 				//Try delegating the call
-				int result = ((ServiceManagement)_interceptor).RequestAuditMergeAssets(assetIds,trackProgress);
+				int result = _interceptor.RequestAuditMergeAssets(assetIds,trackProgress);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -135,7 +135,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (int) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -162,7 +162,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestDeleteAuditBaseLines(baseLineFilesToDelete);
 				}
 				//Try delegating the call
-				RequestProgress result = ((ServiceManagement)_interceptor).RequestDeleteAuditBaseLines(baseLineFilesToDelete);
+				RequestProgress result = _interceptor.RequestDeleteAuditBaseLines(baseLineFilesToDelete);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -171,7 +171,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (RequestProgress) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -196,7 +196,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestDiscoverAssets(trackProgress);
 				}
 				//Try delegating the call
-				int result = ((ServiceManagement)_interceptor).RequestDiscoverAssets(trackProgress);
+				int result = _interceptor.RequestDiscoverAssets(trackProgress);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -205,7 +205,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (int) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -230,7 +230,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestMerge(trackProgress);
 				}
 				//Try delegating the call
-				int result = ((ServiceManagement)_interceptor).RequestMerge(trackProgress);
+				int result = _interceptor.RequestMerge(trackProgress);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -239,7 +239,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (int) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -263,7 +263,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreCancelMergeRequest();
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).CancelMergeRequest();
+				_interceptor.CancelMergeRequest();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -295,7 +295,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreCancelReceiveRequest();
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).CancelReceiveRequest();
+				_interceptor.CancelReceiveRequest();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -327,7 +327,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreIsMAPIStayConnectedEnabled();
 				}
 				//Try delegating the call
-				bool result = ((ServiceManagement)_interceptor).IsMAPIStayConnectedEnabled();
+				bool result = _interceptor.IsMAPIStayConnectedEnabled();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -336,7 +336,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (bool) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -360,7 +360,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreIsReceiveRunning();
 				}
 				//Try delegating the call
-				bool result = ((ServiceManagement)_interceptor).IsReceiveRunning();
+				bool result = _interceptor.IsReceiveRunning();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -369,7 +369,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (bool) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -394,7 +394,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestStopProgressTracking(requestId);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).RequestStopProgressTracking(requestId);
+				_interceptor.RequestStopProgressTracking(requestId);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -427,7 +427,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestStopRequest(requestId);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).RequestStopRequest(requestId);
+				_interceptor.RequestStopRequest(requestId);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -459,7 +459,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestAuditProgress(auditRequestId);
 				}
 				//Try delegating the call
-				AuditRequestProgress result = ((ServiceManagement)_interceptor).RequestAuditProgress(auditRequestId);
+				AuditRequestProgress result = _interceptor.RequestAuditProgress(auditRequestId);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -468,7 +468,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (AuditRequestProgress) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -492,7 +492,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestAssetDiscoveryProgress(assetDiscoveryRequestId);
 				}
 				//Try delegating the call
-				AssetDiscoveryRequestProgress result = ((ServiceManagement)_interceptor).RequestAssetDiscoveryProgress(assetDiscoveryRequestId);
+				AssetDiscoveryRequestProgress result = _interceptor.RequestAssetDiscoveryProgress(assetDiscoveryRequestId);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -501,7 +501,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (AssetDiscoveryRequestProgress) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -525,7 +525,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestMergeProgress(mergeRequestId);
 				}
 				//Try delegating the call
-				MergeRequestProgress result = ((ServiceManagement)_interceptor).RequestMergeProgress(mergeRequestId);
+				MergeRequestProgress result = _interceptor.RequestMergeProgress(mergeRequestId);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -534,7 +534,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (MergeRequestProgress) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -558,7 +558,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRequestEmailReceive();
 				}
 				//Try delegating the call
-				int result = ((ServiceManagement)_interceptor).RequestEmailReceive();
+				int result = _interceptor.RequestEmailReceive();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -567,7 +567,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (int) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -595,7 +595,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreServicesStart();
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).ServicesStart();
+				ServiceInfoDictionary result = _interceptor.ServicesStart();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -604,7 +604,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -628,7 +628,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreServicesStop();
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).ServicesStop();
+				ServiceInfoDictionary result = _interceptor.ServicesStop();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -637,7 +637,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -661,7 +661,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreServicesRestart();
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).ServicesRestart();
+				ServiceInfoDictionary result = _interceptor.ServicesRestart();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -670,7 +670,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -695,7 +695,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreServiceStart(serviceName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).ServiceStart(serviceName);
+				ServiceStatus result = _interceptor.ServiceStart(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -704,7 +704,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -729,7 +729,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreServiceStop(serviceName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).ServiceStop(serviceName);
+				ServiceStatus result = _interceptor.ServiceStop(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -738,7 +738,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -763,7 +763,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreServiceRestart(serviceName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).ServiceRestart(serviceName);
+				ServiceStatus result = _interceptor.ServiceRestart(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -772,7 +772,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -800,7 +800,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreGetServicesInfos();
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).GetServicesInfos();
+				ServiceInfoDictionary result = _interceptor.GetServicesInfos();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -809,7 +809,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -834,7 +834,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreGetServiceInfo(serviceName);
 				}
 				//Try delegating the call
-				ServiceInfo result = ((ServiceManagement)_interceptor).GetServiceInfo(serviceName);
+				ServiceInfo result = _interceptor.GetServiceInfo(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -843,7 +843,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfo) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -867,7 +867,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreGetServicesStatus();
 				}
 				//Try delegating the call
-				ServiceStatusDictionary result = ((ServiceManagement)_interceptor).GetServicesStatus();
+				ServiceStatusDictionary result = _interceptor.GetServicesStatus();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -876,7 +876,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatusDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -901,7 +901,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreGetServiceStatus(serviceName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).GetServiceStatus(serviceName);
+				ServiceStatus result = _interceptor.GetServiceStatus(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -910,7 +910,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -935,7 +935,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreGetServiceStatusValues(serviceName);
 				}
 				//Try delegating the call
-				StatusValueCollection result = ((ServiceManagement)_interceptor).GetServiceStatusValues(serviceName);
+				StatusValueCollection result = _interceptor.GetServiceStatusValues(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -944,7 +944,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (StatusValueCollection) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -973,7 +973,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreExecuteMonitoringCycle(monitorServiceName);
 				}
 				//Try delegating the call
-				MonitorCycleEndStatus result = ((ServiceManagement)_interceptor).ExecuteMonitoringCycle(monitorServiceName);
+				MonitorCycleEndStatus result = _interceptor.ExecuteMonitoringCycle(monitorServiceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -982,7 +982,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (MonitorCycleEndStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1007,7 +1007,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreBeginMonitoringCycle(monitorServiceName);
 				}
 				//Try delegating the call
-				MonitorCycleBeginStatus result = ((ServiceManagement)_interceptor).BeginMonitoringCycle(monitorServiceName);
+				MonitorCycleBeginStatus result = _interceptor.BeginMonitoringCycle(monitorServiceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1016,7 +1016,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (MonitorCycleBeginStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1041,7 +1041,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreIsNonBlockingMonitoringCycleExecuting(monitorServiceName);
 				}
 				//Try delegating the call
-				bool result = ((ServiceManagement)_interceptor).IsNonBlockingMonitoringCycleExecuting(monitorServiceName);
+				bool result = _interceptor.IsNonBlockingMonitoringCycleExecuting(monitorServiceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1050,7 +1050,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (bool) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1076,7 +1076,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreVerifyMonitorConfiguration(monitorServiceName, configurationParameters);
 				}
 				//Try delegating the call
-				object result = ((ServiceManagement)_interceptor).VerifyMonitorConfiguration(monitorServiceName, configurationParameters);
+				object result = _interceptor.VerifyMonitorConfiguration(monitorServiceName, configurationParameters);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1085,7 +1085,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (object) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1113,7 +1113,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMRestartServices();
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMRestartServices();
+				ServiceInfoDictionary result = _interceptor.WSCMRestartServices();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1122,7 +1122,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1147,7 +1147,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMRestartServices(hostName);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMRestartServices(hostName);
+				ServiceInfoDictionary result = _interceptor.WSCMRestartServices(hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1156,7 +1156,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1181,7 +1181,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMRestartServices(windowsServicesNames);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMRestartServices(windowsServicesNames);
+				ServiceInfoDictionary result = _interceptor.WSCMRestartServices(windowsServicesNames);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1190,7 +1190,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1216,7 +1216,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMRestartServices(windowsServicesNames, hostName);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMRestartServices(windowsServicesNames, hostName);
+				ServiceInfoDictionary result = _interceptor.WSCMRestartServices(windowsServicesNames, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1225,7 +1225,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1250,7 +1250,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMRestartServices(serviceInfoDictionary);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMRestartServices(serviceInfoDictionary);
+				ServiceInfoDictionary result = _interceptor.WSCMRestartServices(serviceInfoDictionary);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1259,7 +1259,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1284,7 +1284,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMRestartService(windowsServiceName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).WSCMRestartService(windowsServiceName);
+				ServiceStatus result = _interceptor.WSCMRestartService(windowsServiceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1293,7 +1293,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1319,7 +1319,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMRestartService(windowsServiceName, hostName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).WSCMRestartService(windowsServiceName, hostName);
+				ServiceStatus result = _interceptor.WSCMRestartService(windowsServiceName, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1328,7 +1328,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1353,7 +1353,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStartService(windowsServiceName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).WSCMStartService(windowsServiceName);
+				ServiceStatus result = _interceptor.WSCMStartService(windowsServiceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1362,7 +1362,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1387,7 +1387,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStartServices(windowsServicesNames);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMStartServices(windowsServicesNames);
+				ServiceInfoDictionary result = _interceptor.WSCMStartServices(windowsServicesNames);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1396,7 +1396,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1422,7 +1422,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStartServices(windowsServicesNames, hostName);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMStartServices(windowsServicesNames, hostName);
+				ServiceInfoDictionary result = _interceptor.WSCMStartServices(windowsServicesNames, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1431,7 +1431,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1456,7 +1456,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStartServices(serviceInfoDictionary);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMStartServices(serviceInfoDictionary);
+				ServiceInfoDictionary result = _interceptor.WSCMStartServices(serviceInfoDictionary);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1465,7 +1465,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1491,7 +1491,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStartService(windowsServiceName, hostName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).WSCMStartService(windowsServiceName, hostName);
+				ServiceStatus result = _interceptor.WSCMStartService(windowsServiceName, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1500,7 +1500,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1525,7 +1525,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStopService(windowsServiceName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).WSCMStopService(windowsServiceName);
+				ServiceStatus result = _interceptor.WSCMStopService(windowsServiceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1534,7 +1534,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1559,7 +1559,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStopServices(windowsServicesNames);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMStopServices(windowsServicesNames);
+				ServiceInfoDictionary result = _interceptor.WSCMStopServices(windowsServicesNames);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1568,7 +1568,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1594,7 +1594,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStopServices(windowsServicesNames, hostName);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMStopServices(windowsServicesNames, hostName);
+				ServiceInfoDictionary result = _interceptor.WSCMStopServices(windowsServicesNames, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1603,7 +1603,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1628,7 +1628,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStopServices(serviceInfoDictionary);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMStopServices(serviceInfoDictionary);
+				ServiceInfoDictionary result = _interceptor.WSCMStopServices(serviceInfoDictionary);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1637,7 +1637,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1663,7 +1663,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMStopService(windowsServiceName, hostName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).WSCMStopService(windowsServiceName, hostName);
+				ServiceStatus result = _interceptor.WSCMStopService(windowsServiceName, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1672,7 +1672,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1697,7 +1697,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMGetServiceStatus(windowsServiceName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).WSCMGetServiceStatus(windowsServiceName);
+				ServiceStatus result = _interceptor.WSCMGetServiceStatus(windowsServiceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1706,7 +1706,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1732,7 +1732,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMGetServiceStatus(windowsServiceName, hostName);
 				}
 				//Try delegating the call
-				ServiceStatus result = ((ServiceManagement)_interceptor).WSCMGetServiceStatus(windowsServiceName, hostName);
+				ServiceStatus result = _interceptor.WSCMGetServiceStatus(windowsServiceName, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1741,7 +1741,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceStatus) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1766,7 +1766,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMGetServicesInfo(windowsServicesNames);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMGetServicesInfo(windowsServicesNames);
+				ServiceInfoDictionary result = _interceptor.WSCMGetServicesInfo(windowsServicesNames);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1775,7 +1775,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1801,7 +1801,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMGetServicesInfo(windowsServicesNames, hostName);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMGetServicesInfo(windowsServicesNames, hostName);
+				ServiceInfoDictionary result = _interceptor.WSCMGetServicesInfo(windowsServicesNames, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1810,7 +1810,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1835,7 +1835,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMGetServicesInfo(windowsServicesName);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMGetServicesInfo(windowsServicesName);
+				ServiceInfoDictionary result = _interceptor.WSCMGetServicesInfo(windowsServicesName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1844,7 +1844,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1870,7 +1870,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreWSCMGetServicesInfo(windowsServiceName, hostName);
 				}
 				//Try delegating the call
-				ServiceInfoDictionary result = ((ServiceManagement)_interceptor).WSCMGetServicesInfo(windowsServiceName, hostName);
+				ServiceInfoDictionary result = _interceptor.WSCMGetServicesInfo(windowsServiceName, hostName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1879,7 +1879,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceInfoDictionary) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1907,7 +1907,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreIsFilteredLoggingEnabled();
 				}
 				//Try delegating the call
-				bool result = ((ServiceManagement)_interceptor).IsFilteredLoggingEnabled();
+				bool result = _interceptor.IsFilteredLoggingEnabled();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1916,7 +1916,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (bool) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -1941,7 +1941,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreEnableFilteredLogging(enable);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).EnableFilteredLogging(enable);
+				_interceptor.EnableFilteredLogging(enable);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -1975,7 +1975,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreSetUnfilteredLoggingLevel(loggingLevel, enable);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).SetUnfilteredLoggingLevel(loggingLevel, enable);
+				_interceptor.SetUnfilteredLoggingLevel(loggingLevel, enable);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2010,7 +2010,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreSetServiceLoggingLevel(serviceName, loggingLevel, enable);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).SetServiceLoggingLevel(serviceName, loggingLevel, enable);
+				_interceptor.SetServiceLoggingLevel(serviceName, loggingLevel, enable);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2045,7 +2045,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreSetServiceLoggingLevels(serviceName, loggingLevels, enable);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).SetServiceLoggingLevels(serviceName, loggingLevels, enable);
+				_interceptor.SetServiceLoggingLevels(serviceName, loggingLevels, enable);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2077,7 +2077,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreDisableAllServicesLoggingLevels();
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).DisableAllServicesLoggingLevels();
+				_interceptor.DisableAllServicesLoggingLevels();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2110,7 +2110,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreDisableServiceLogging(serviceName);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).DisableServiceLogging(serviceName);
+				_interceptor.DisableServiceLogging(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2143,7 +2143,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreGetServiceLog(serviceName);
 				}
 				//Try delegating the call
-				ServiceLog result = ((ServiceManagement)_interceptor).GetServiceLog(serviceName);
+				ServiceLog result = _interceptor.GetServiceLog(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2152,7 +2152,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (ServiceLog) result;
+				return result;
 			}
 			catch(BaseException)
 			{
@@ -2177,7 +2177,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreResetServiceLog(serviceName);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).ResetServiceLog(serviceName);
+				_interceptor.ResetServiceLog(serviceName);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2210,7 +2210,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreRegisterRemoteConsumer(remoteConsumer);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).RegisterRemoteConsumer(remoteConsumer);
+				_interceptor.RegisterRemoteConsumer(remoteConsumer);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2243,7 +2243,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreUnregisterRemoteConsumer(remoteConsumer);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).UnregisterRemoteConsumer(remoteConsumer);
+				_interceptor.UnregisterRemoteConsumer(remoteConsumer);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2276,7 +2276,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreEnableRemotePublishing(enable);
 				}
 				//Try delegating the call
-				((ServiceManagement)_interceptor).EnableRemotePublishing(enable);
+				_interceptor.EnableRemotePublishing(enable);
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2308,7 +2308,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 					Observer.PreIsRemotePublishingEnabled();
 				}
 				//Try delegating the call
-				bool result = ((ServiceManagement)_interceptor).IsRemotePublishingEnabled();
+				bool result = _interceptor.IsRemotePublishingEnabled();
 				//Notifies observer (if registered)
 				if (Observer != null)
 				{
@@ -2317,7 +2317,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 				//Performs function exit trace
 				Log.TraceOut(ServiceLoggingCategory, stopWatch);
 				
-				return (bool) result;
+				return result;
 			}
 			catch(BaseException)
 			{

@@ -400,7 +400,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                         // ServiceInfo goes with a freshly built instance that needs no reset.
                         if (!createdNewServiceInfo)
                         {
-                            serverInstanceConfiguration.ServerInstance.Reinitialize((object)null);
+                            serverInstanceConfiguration.ServerInstance.Reinitialize(null);
                         }
 
                         // start the service background thread
