@@ -102,7 +102,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
         /// </summary>
         private void PopulateAuditQueue()
         {
-            using (TrackIt.Core.DataAccess.DataAccess factory = DataAccessFactory.GetInstance())
+            using (TrackIt.Core.DataAccess.DataAccess dataAccess = DataAccessFactory.GetInstance())
             {
                 // The session opened here is replaced by the result of Connect, so the finally
                 // block closes the connected session.

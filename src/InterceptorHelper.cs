@@ -33,19 +33,17 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                         // later calls fall back to the default interceptor.
                         try
                         {
-                            string monitorInterceptorClassName = null;
-
-                            monitorInterceptorClassName = ServiceManagement.ConfigurationManager.DeploymentSpec.InterceptorClass;
+                            string interceptorClassName = ServiceManagement.ConfigurationManager.DeploymentSpec.InterceptorClass;
                             // An empty or missing class name leaves the reflected type null, which
                             // selects the default interceptor below.
-                            if (ValueUtility.IsNotEmptyOrNullString(monitorInterceptorClassName))
+                            if (ValueUtility.IsNotEmptyOrNullString(interceptorClassName))
                             {
                                 // Type.GetType returns null when the name cannot be resolved, and
                                 // that case is turned into an initialization error.
-                                _interceptorClassReflectedType = Type.GetType(monitorInterceptorClassName);
+                                _interceptorClassReflectedType = Type.GetType(interceptorClassName);
                                 if (_interceptorClassReflectedType == null)
                                 {
-                                    throw new ServiceManagementException(ErrorCode.ComponentInitializationError, "Service Interceptor type: " + monitorInterceptorClassName);
+                                    throw new ServiceManagementException(ErrorCode.ComponentInitializationError, "Service Interceptor type: " + interceptorClassName);
                                 }
                             }
                         }

@@ -202,11 +202,9 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
         {
             get
             {
-                string a = this.MonitorRequestRequestFile;
                 // Replace swaps every occurrence of ".MAF", so a monitor folder whose path itself
                 // contains ".MAF" would also be changed.
-                a = a.Replace(MonitorRequestExtension, MonitorDoneExtension);
-                return a;
+                return this.MonitorRequestRequestFile.Replace(MonitorRequestExtension, MonitorDoneExtension);
             }
         }
         /// <summary>
@@ -216,9 +214,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
         {
             get
             {
-                string a = this.MonitorRequestRequestFile;
-                a = a.Replace(MonitorRequestExtension, MonitorInProgressExtension);
-                return a;
+                return this.MonitorRequestRequestFile.Replace(MonitorRequestExtension, MonitorInProgressExtension);
             }
         }
 
@@ -394,13 +390,13 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
             // The GUID is upper-cased so the Object line uses a single casing no matter how
             // Guid.ToString formats it.
-            string cancelString =
+            string requestHeader =
                        Monitor + Environment.NewLine +
                        string.Format(CultureInfo.InvariantCulture, RequestString, this.RequestName.ToString()) + Environment.NewLine +
                        string.Format(CultureInfo.InvariantCulture, ComputerNameString, ComputerName) + Environment.NewLine +
                        string.Format(CultureInfo.InvariantCulture, ObjectString, this.ComObjectGuid.ToString().ToUpper()) ;
 
-            this.MafFileWriter.WriteLine(cancelString);
+            this.MafFileWriter.WriteLine(requestHeader);
         }
 
         /// <summary>

@@ -65,10 +65,10 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
         public override RequestProgress GetProgress()
         {
             //look up running state from PlugInRequestMonitor.
-            Guid ComObjectGuid = ServiceManagement.ConfigurationManager.PlugInRequestMonitorConfiguration.GetGUIDForRequestName(this.RequestName);
+            Guid comObjectGuid = ServiceManagement.ConfigurationManager.PlugInRequestMonitorConfiguration.GetGUIDForRequestName(this.RequestName);
             // State comes from the monitor's running table rather than from files; the dictionary
             // indexer throws if the GUID has no entry.
-            if (PlugInRequestMonitor.PlugInRunningStates[ComObjectGuid])
+            if (PlugInRequestMonitor.PlugInRunningStates[comObjectGuid])
             {
                 this.Progress.RequestState = RequestState.Running;
             }

@@ -46,8 +46,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
             {
                 if (_remotingPort <= 0)
                 {
-                    string strRemotingPort = "";
-                    strRemotingPort = DeploymentSpec.RemotingPort.ToString();
+                    string strRemotingPort = DeploymentSpec.RemotingPort.ToString();
                     try { _remotingPort = int.Parse(strRemotingPort); }
                     catch (Exception e) { throw new ServiceManagementException(e, ErrorCode.InvalidConfigurationValue, "Remoting Port = " + strRemotingPort); }
                     if (_remotingPort <= 0)

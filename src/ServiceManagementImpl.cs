@@ -150,7 +150,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
         [System.Diagnostics.DebuggerNonUserCode]
         internal SecurityCredentials GetClientCredentialsFromContext ( )
         {
-            SecurityCredentials security;
+            SecurityCredentials credentials;
             lock ( ContextMapLock )
             {
                 // Get current thread owner id
@@ -159,7 +159,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                 // See if we have stored credentials for the thread , if so then return them.
                 if ( ThreadingContextMap.ContainsKey ( ownerID ) )
                 {
-                    security = ThreadingContextMap[ ownerID ];
+                    credentials = ThreadingContextMap[ ownerID ];
                 }
                 else
                 {
@@ -168,7 +168,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                     throw new CredentialsNotInContextException ( ( ErrorCode ) CredentialsErrorCode.NoCredentialsInContext );
                 }
             }
-            return security;
+            return credentials;
         }
 
         /// <summary>

@@ -2430,7 +2430,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 			// Instantiate IServiceManagementSecureDelegator.
 			//
 
-			IServiceManagementSecureDelegator SecureDelegator = new ServiceManagementSecure(serviceManagementImpl);
+			IServiceManagementSecureDelegator secureDelegator = new ServiceManagementSecure(serviceManagementImpl);
 
 			//Retrieve an interceptor instance
 			//
@@ -2442,7 +2442,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
 
 			//Sets the Interceptor's SecureDelegator
 			//
-			_interceptor.SecureDelegator = SecureDelegator;
+			_interceptor.SecureDelegator = secureDelegator;
         }
 
         /// <summary>
