@@ -8,7 +8,7 @@ using Xunit;
 namespace TrackIt.Core.ServiceManagement.Tests
 {
     /// <summary>
-    /// Jobs 6, 7 and 8: logging levels and filtering, the service log, remote log publishing.
+    /// Logging levels and filtering, the service log, remote log publishing.
     /// </summary>
     public class LoggingTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace TrackIt.Core.ServiceManagement.Tests
 {
     /// <summary>
-    /// Job 10: plug-in requests. They sit behind the licence check, so past the test that shows the refusal
+    /// Plug-in requests. They sit behind the licence check, so past the test that shows the refusal
     /// they start at PlugInRequestManager; each test plays the monitor by renaming and writing the request files.
     /// </summary>
     public class PlugInRequestTests

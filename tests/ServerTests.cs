@@ -10,7 +10,7 @@ using Xunit;
 namespace TrackIt.Core.ServiceManagement.Tests
 {
     /// <summary>
-    /// Jobs 1 and 2: the remoting server and the ways callers reach the component.
+    /// The remoting server and the ways callers reach the component.
     /// </summary>
     public class ServerTests
     {

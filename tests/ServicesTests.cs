@@ -9,7 +9,7 @@ using Xunit;
 namespace TrackIt.Core.ServiceManagement.Tests
 {
     /// <summary>
-    /// Jobs 3, 4 and 5: the hosted services' lifecycle, status and information, and monitoring cycles.
+    /// The hosted services' lifecycle, status and information, and monitoring cycles.
     /// </summary>
     public class ServicesTests
     {

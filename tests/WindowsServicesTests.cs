@@ -4,7 +4,7 @@ using Xunit;
 namespace TrackIt.Core.ServiceManagement.Tests
 {
     /// <summary>
-    /// Job 9: the Windows service operations against the Windows service control stand-in.
+    /// The Windows service operations against the Windows service control stand-in.
     /// </summary>
     public class WindowsServicesTests
     {
