@@ -58,16 +58,16 @@ namespace TrackIt.Utility.Common
         /// <summary>
         /// File name of the assembly defining the object's type, e.g. "TrackIt.Stubs.dll".
         /// </summary>
-        public static string GetAssemblyName(object o)
+        public static string GetAssemblyName(object instance)
         {
-            ValueUtility.AssertNotNullObject("o", o);
-            return o.GetType().Assembly.GetName().Name + ".dll";
+            ValueUtility.AssertNotNullObject("instance", instance);
+            return instance.GetType().Assembly.GetName().Name + ".dll";
         }
 
-        public static string GetAssemblyVersionAsString(object o)
+        public static string GetAssemblyVersionAsString(object instance)
         {
-            ValueUtility.AssertNotNullObject("o", o);
-            return o.GetType().Assembly.GetName().Version.ToString();
+            ValueUtility.AssertNotNullObject("instance", instance);
+            return instance.GetType().Assembly.GetName().Version.ToString();
         }
 
         public static string GetHostName()

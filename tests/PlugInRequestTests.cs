@@ -231,20 +231,20 @@ namespace TrackIt.Core.ServiceManagement.Tests
         public void IdsAreReusedAfterTheSweepAndRestartWhenNoneIsLeft()
         {
             StoreAssets(601);
-            List<int> audit = new List<int> { 601 };
-            int first = _manager.AuditMergeAssets(audit, true, TestSupport.Credentials);
-            int second = _manager.AuditMergeAssets(audit, true, TestSupport.Credentials);
+            List<int> assetIds = new List<int> { 601 };
+            int first = _manager.AuditMergeAssets(assetIds, true, TestSupport.Credentials);
+            int second = _manager.AuditMergeAssets(assetIds, true, TestSupport.Credentials);
             Assert.Equal(new[] { 1, 2 }, new[] { first, second });
 
             MonitorAnswers(RequestFile(PlugInRequestName.AuditMerge, second), "Description=Audited");
             _manager.StopProgressTracking(second, TestSupport.Credentials);
-            Assert.Equal(second, _manager.AuditMergeAssets(audit, true, TestSupport.Credentials));
+            Assert.Equal(second, _manager.AuditMergeAssets(assetIds, true, TestSupport.Credentials));
 
             MonitorAnswers(RequestFile(PlugInRequestName.AuditMerge, first), "Description=Audited");
             MonitorAnswers(RequestFile(PlugInRequestName.AuditMerge, second), "Description=Audited");
             _manager.StopProgressTracking(second, TestSupport.Credentials);
             _manager.StopProgressTracking(first, TestSupport.Credentials);
-            Assert.Equal(1, _manager.AuditMergeAssets(audit, true, TestSupport.Credentials));
+            Assert.Equal(1, _manager.AuditMergeAssets(assetIds, true, TestSupport.Credentials));
         }
 
         [Fact]
@@ -261,15 +261,15 @@ namespace TrackIt.Core.ServiceManagement.Tests
         [Fact]
         public void DeleteAuditBaseLinesReportsNamesOutsideTheFolder()
         {
-            string baseLines = Path.Combine(_configuration.MergeDataFolder, "Baseline");
-            Directory.CreateDirectory(baseLines);
-            File.WriteAllText(Path.Combine(baseLines, "a.bl"), "");
+            string baselineFolder = Path.Combine(_configuration.MergeDataFolder, "Baseline");
+            Directory.CreateDirectory(baselineFolder);
+            File.WriteAllText(Path.Combine(baselineFolder, "a.bl"), "");
             File.WriteAllText(Path.Combine(_configuration.MergeDataFolder, "outside.bl"), "");
 
             RequestProgress progress = _manager.DeleteAuditBaseLines(new List<string> { "a.bl", @"..\outside.bl" });
 
             Assert.Equal(RequestState.Closed, progress.RequestState);
-            Assert.False(File.Exists(Path.Combine(baseLines, "a.bl")));
+            Assert.False(File.Exists(Path.Combine(baselineFolder, "a.bl")));
             Assert.True(File.Exists(Path.Combine(_configuration.MergeDataFolder, "outside.bl")));
             string report = progress.Exception.Message;
             Assert.StartsWith("DeleteAuditBaseLineFilesError", report);

@@ -14,7 +14,7 @@ namespace TrackIt.Core.ServiceManagement.Tests
     /// </summary>
     public class ServerTests
     {
-        private const string Port = "value=\"9181\"";
+        private const string PortSetting = "value=\"9181\"";
 
         [Fact]
         public void ServerStartsServesRemoteCallsAndStops()
@@ -56,7 +56,7 @@ namespace TrackIt.Core.ServiceManagement.Tests
         [Fact]
         public void StopOutsideServerModeLeavesTheCallingThreadRunning()
         {
-            using (HostCopy host = new HostCopy(settings => settings.Replace(Port, "value=\"" + TestSupport.FreePort() + "\"")))
+            using (HostCopy host = new HostCopy(settings => settings.Replace(PortSetting, "value=\"" + TestSupport.FreePort() + "\"")))
             {
                 AppDomain domain = AppDomain.CreateDomain("server", null, new AppDomainSetup { ApplicationBase = host.Folder });
                 Thread caller = new Thread(() => domain.DoCallBack(StartAndStopOnOneThread));
@@ -112,7 +112,7 @@ namespace TrackIt.Core.ServiceManagement.Tests
         {
             int port = TestSupport.FreePort();
             using (HostCopy host = new HostCopy(settings => settings
-                .Replace(Port, "value=\"" + port + "\"")
+                .Replace(PortSetting, "value=\"" + port + "\"")
                 .Replace("name=\"InterceptorClass\" value=\"\"", "name=\"InterceptorClass\" value=\"" + typeof(MarkingInterceptor).AssemblyQualifiedName + "\"")))
             {
                 host.Start();
@@ -134,7 +134,7 @@ namespace TrackIt.Core.ServiceManagement.Tests
         [Fact]
         public void HostEndsWithAnErrorOnAPortOfZero()
         {
-            using (HostCopy host = new HostCopy(settings => settings.Replace(Port, "value=\"0\"")))
+            using (HostCopy host = new HostCopy(settings => settings.Replace(PortSetting, "value=\"0\"")))
             {
                 Process process = host.Start();
                 Assert.True(process.WaitForExit(30000));
