@@ -218,8 +218,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
             // The password is derived from the component name, so changing the name string changes
             // the credentials requested from Security.
             string componentPassword = ComponentEncryption.CreateComponentPassword ( componentName );
-            ComponentName component = new ComponentName ( componentName , componentPassword );
-            return component;
+            return new ComponentName ( componentName , componentPassword );
         }
 
         #endregion

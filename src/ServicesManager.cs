@@ -219,9 +219,7 @@ namespace TrackIt.Core.ServiceManagement.ServiceManagementImpl
                     return null;
                 }
 
-                IRemoteServer remoteService = (IRemoteServer)Activator.CreateInstance(type);
-
-                return remoteService;
+                return (IRemoteServer)Activator.CreateInstance(type);
             }
             catch (Exception e)
             {
